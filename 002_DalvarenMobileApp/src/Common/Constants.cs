@@ -1,0 +1,5 @@
+namespace Dalvaren.MobileApp.Common {
+    public class Constants {
+        public const string AppName  = "com.dalvaren.mobileapp";
+    }
+}

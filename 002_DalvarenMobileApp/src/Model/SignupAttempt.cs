@@ -1,0 +1,7 @@
+using Dalvaren.Shared.JSON;
+
+namespace Dalvaren.MobileApp.Model {
+    public class SignupAttempt : AppCommon.Model.SignupAttempt {
+        public SignupAttempt(SignUpFieldsJSON vm) : base(vm) { }
+    }
+}

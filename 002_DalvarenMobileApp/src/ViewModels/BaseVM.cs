@@ -1,0 +1,5 @@
+namespace Dalvaren.MobileApp.ViewModels {
+    public class BaseVM : BaseModel {
+        public MainViewModel MainVM;
+    }
+}

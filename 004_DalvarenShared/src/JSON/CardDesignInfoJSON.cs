@@ -1,0 +1,10 @@
+using Dalvaren.Shared;
+
+namespace Dalvaren.Shared.JSON
+{
+    public class CardDesignInfoJSON : BaseJSON
+    {
+        public int DesignID { get; set; }
+        public int StyleID { get; set; }
+    }
+}

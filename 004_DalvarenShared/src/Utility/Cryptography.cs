@@ -1,0 +1,72 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace Dalvaren.Shared.Utility
+{
+    public static class Cryptography
+    {
+        private static readonly byte[] _CRYPTO_IV = { 0x12, 0x34, 0x56, 0x78, 0x90, 0xab, 0xcd, 0xef };
+        private static readonly byte[] _CRYPTO_KEY = Encoding.UTF8.GetBytes(@"CHANGEME");
+
+        public static string Decrypt(string toDecrypt)
+        {
+            string resultData = null;
+            try
+            {
+                using (var desProvider = new DESCryptoServiceProvider())
+                {
+                    using (var memoryStream = new MemoryStream())
+                    {
+                        using (var cryptoStream = new CryptoStream(memoryStream, desProvider.CreateDecryptor(_CRYPTO_KEY, _CRYPTO_IV), CryptoStreamMode.Write))
+                        {
+                            byte[] data = Convert.FromBase64String(toDecrypt.Replace(' ', '+'));
+
+                            cryptoStream.Write(data, 0, data.Length);
+                            cryptoStream.FlushFinalBlock();
+
+                            resultData = Encoding.UTF8.GetString(memoryStream.ToArray());
+                        }
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                resultData = e.Message;
+            }
+            return resultData;
+        }
+
+        public static string Encrypt(string toEncrypt)
+        {
+            string resultData = null;
+
+            try
+            {
+                using (var desProvider = new DESCryptoServiceProvider())
+                {
+                    using (var memoryStream = new MemoryStream())
+                    {
+                        using (var cryptoStream = new CryptoStream(memoryStream, desProvider.CreateEncryptor(_CRYPTO_KEY, _CRYPTO_IV), CryptoStreamMode.Write))
+                        {
+                            var data = Encoding.UTF8.GetBytes(toEncrypt);
+
+                            cryptoStream.Write(data, 0, data.Length);
+                            cryptoStream.FlushFinalBlock();
+
+                            resultData = Convert.ToBase64String(memoryStream.ToArray());
+                        }
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                resultData = e.Message;
+            }
+
+            return resultData;
+        }
+    }
+}
