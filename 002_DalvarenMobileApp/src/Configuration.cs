@@ -9,11 +9,14 @@ namespace Dalvaren.MobileApp
         /// </summary>
         public const int AppVersion = 7;
 
-        public const string BaseUrl = "https://www.invites.example/";
+        /// <summary>
+        /// The environment variable DALVAREN_BASE_URL, when set, points the app at another host.
+        /// </summary>
+        public static readonly string BaseUrl = System.Environment.GetEnvironmentVariable("DALVAREN_BASE_URL") ?? "https://www.invites.example/";
         /// <summary>
         /// Endpoints such as "mobile/processiap" are appended directly, so this must keep its
         /// trailing slash.
         /// </summary>
-        public const string ApiUrl = "https://www.invites.example/api/v1/";
+        public static string ApiUrl => BaseUrl + "api/v1/";
     }
 }

@@ -1,10 +1,5 @@
 namespace Dalvaren.Shared
 {
-    public interface IBaseReturn
-    {
-        bool Success { get; set; }
-        string Message { get; set; }
-    }
     public class BaseReturn : IBaseReturn
     {
         public bool Success { get; set; }

@@ -348,14 +348,6 @@ namespace Dalvaren.MobileApp.Common {
         #endregion
     }
 
-    #region Delegates
-
-    public delegate void WebViewNavigatingHandler(object sender, WebNavigatingEventArgs e);
-
-    public delegate void WebViewNavigatedHandler(object sender, WebNavigatedEventArgs e);
-
-    #endregion
-
     #region EventArgs Classes
 
     public class GVNavigationEventArgs : EventArgs {

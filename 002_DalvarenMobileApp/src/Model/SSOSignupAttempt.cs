@@ -5,7 +5,7 @@ namespace Dalvaren.MobileApp.Model {
     internal class SSOSignupAttempt : AppCommon.Model.SSOSignupAttempt {
         public SSOSignupAttempt(SSOJSON.Providers provider, SignUpFieldsJSON vm) : base(provider, vm) {
             AuthAttemptSSO.CallbackUriScheme = "gvmobileappauth://";
-            AuthAttemptSSO.InitialAuthUrl    = string.Format("{0}mobile/GetAuth?app=MobileApp&provider={1}", "https://www.app-host.example/api/v1/", provider);
+            AuthAttemptSSO.InitialAuthUrl    = string.Format("{0}mobile/GetAuth?app=MobileApp&provider={1}", Configuration.ApiUrl, provider);
         }
     }
 }

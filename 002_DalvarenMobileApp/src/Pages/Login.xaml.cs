@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Dalvaren.Shared.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using Dalvaren.MobileApp.ViewModels;
-using Dalvaren.MobileApp.Models;
 
 namespace Dalvaren.MobileApp.Pages
 {

@@ -19,7 +19,7 @@ namespace Dalvaren.MobileApp.ViewModels {
         public  GVWebView Webview { get; set; }
 
         public MainViewModel(IDictionary<string, object> propDictionary) : base(propDictionary) {
-            Api = new API.ApiHelper("https://www.app-host.example/api/v1/", this);
+            Api = new API.ApiHelper(Configuration.ApiUrl, this);
             ErrorHelper = new AppCommon.API.ErrorHelper(Api);
         }
 

@@ -54,9 +54,9 @@ namespace Dalvaren.Shared.JSON
         public enum Providers
         {
             None = 0,
-            Google = 1,
-            Facebook = 2,
-            Apple = 3
+            GOOGLE = 1,
+            FACEBOOK = 2,
+            APPLE = 3
         }
 
         public Providers Provider;

@@ -12,7 +12,8 @@ namespace Dalvaren.Shared.Mobile
             Err,            //Error, the user got an unexpected response or the device failed for some reason
             Warn,           //Warning, an operation failed while the device was working but the user may not notice
             Info,           //Info, non-critical information like if they typed in something wrong but the app handled it ok.
-            Urgent          //Something that needs attention immediately, likely serious crash OR kill switch
+            Urgent,         //Something that needs attention immediately, likely serious crash OR kill switch
+            Medium = Err    //The default when no severity is given
         }
 
         [JsonProperty("a")]
