@@ -1,4 +1,5 @@
 using System.Linq;
+using Dalvaren.AppCommon.Model;
 using Dalvaren.MobileApp.ViewModels;
 using Dalvaren.MobileApp.Common;
 using Dalvaren.MobileApp.Pages;
@@ -48,6 +49,8 @@ namespace Dalvaren.MobileApp
             // Runs before the LoginUrl checks so the key refresh happens on every resume, even
             // with no link.
             _TriggerWebViewAPIKeyRefresh();
+            // Returning without finishing a browser sign-in cancels that attempt.
+            AuthAttemptSSO.CheckStatus();
 
             if(string.IsNullOrWhiteSpace(ViewModel.LoginUrl))
             {

@@ -9,6 +9,8 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using AndroidPermission = Android.Content.PM.Permission;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Dalvaren.MobileApp.Droid.AddressBook))]
+
 namespace Dalvaren.MobileApp.Droid
 {
     class AddressBook : IAddressBook

@@ -9,6 +9,8 @@ using AndroidColor = Android.Graphics.Color;
 using Colors = Xamarin.Forms.Color;
 using Resources = Android.Content.Res.Resources;
 
+[assembly: Dependency(typeof(Dalvaren.MobileApp.Droid.Environment_Android))]
+
 namespace Dalvaren.MobileApp.Droid
 {
     public class Environment_Android : IEnvironment

@@ -3,6 +3,8 @@ using Android.Content;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(GVWebView), typeof(Dalvaren.MobileApp.Droid.GVWebViewRenderer))]
+
 namespace Dalvaren.MobileApp.Droid
 {
     public class GVWebViewRenderer : WebViewRenderer

@@ -809,6 +809,18 @@ namespace Dalvaren.MobileApp.Droid {
             }
         }
         
+        public partial class Drawable {
+            // aapt resource value: 0x7f080005
+            public const int icon_gv_main = 2131230725;
+            
+            static Drawable() {
+                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+            
+            private Drawable() {
+            }
+        }
+        
         public partial class Xml {
             // aapt resource value: 0x7f0c0000
             public const int image_share_filepaths = 2131689472;

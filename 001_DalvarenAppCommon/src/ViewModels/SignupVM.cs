@@ -230,8 +230,9 @@ namespace Dalvaren.AppCommon.ViewModels
         {
             ErrorVisible = false;
             IsWorking = true;
-            vm.Validate();
+            // The consent prompts come first, so an unaccepted terms switch asks rather than fails.
             await _CheckPrereqs();
+            vm.Validate();
             _refreshCanExecute();
             await login.Authenticate(MainVM.Api);
         }
