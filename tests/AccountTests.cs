@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
 using Xunit;
 
 namespace Dalvaren.Tests
@@ -9,32 +7,19 @@ namespace Dalvaren.Tests
     /// <summary>Jobs 2 to 6: sign-in, sign-up, social sign-in and sign-up, forgot password.</summary>
     public class AccountTests
     {
-        static string NewEmail() => $"user-{Guid.NewGuid():N}@example.com";
-
-        /// <summary>An account made through the service's own sign-up, as another phone would.</summary>
-        static string ExistingAccount(string password)
-        {
-            var email = NewEmail();
-            var body = $"{{\"AccountType\":\"P\",\"Email\":\"{email}\",\"PW\":\"{password}\",\"TermsOptIn\":true}}";
-            new HttpClient().PostAsync(Phone.Service.BaseUrl + "api/v1/mobile/signup", new StringContent(body, Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode();
-            return email;
-        }
-
-        static void SeeWebViewAtLoginAddress(Phone phone) => phone.See("WebView mobileweb " + Phone.Service.BaseUrl + "user/ssl?idx=");
-
         static void AnswerConsents(Phone phone) =>
             phone.See("[alert] Dalvaren Terms and Conditions").Do("answer Yes").See("[alert] Opt-In to Offers").Do("answer No");
 
         [Fact]
         public void EmailSignIn_WrongPasswordShowsTheServiceMessage_ThenSignsInAndRegistersThePushToken()
         {
-            var email = ExistingAccount("right-pw");
+            var email = Phone.ExistingAccount("right-pw");
             using var phone = new Phone();
             phone.See("[screen] Login").Do($"type txtEmail {email}").Do("type txtPassword wrong-pw").Do("tap btnSignIn")
                 .See("Label \"Invalid email or password\"");
 
             phone.Do("type txtPassword right-pw").Do("tap btnSignIn");
-            SeeWebViewAtLoginAddress(phone);
+            Phone.SeeWebViewAtLoginAddress(phone);
             phone.See("POST /api/v1/mobile/registerpushtoken");
             Assert.Contains(phone.Device.PushToken, Phone.Service.Accounts.Single(a => a.Email == email).PushTokens);
         }
@@ -50,24 +35,24 @@ namespace Dalvaren.Tests
         [Fact]
         public void EmailSignUp_Personal_LandsInTheWebView_AndTheLoginSurvivesARelaunch()
         {
-            var email = NewEmail();
+            var email = Phone.NewEmail();
             using var phone = new Phone();
             phone.See("[screen] Login").Do("tap Sign Up").See("[screen] SignUp").Do("tap btnPersonal").See("Switch swtTerms off")
                 .Do($"type txtEmail {email}").Do("type txtFirst Ann").Do("type txtLast Lee").Do("type txtPassword pw-1").Do("tap btnSignUp");
             AnswerConsents(phone);
-            SeeWebViewAtLoginAddress(phone);
+            Phone.SeeWebViewAtLoginAddress(phone);
             var account = Phone.Service.Accounts.Single(a => a.Email == email);
             Assert.Equal(("P", "Ann", "Lee", false), (account.AccountType, account.First, account.Last, account.MarketingOptIn.Value));
 
             phone.Start();
             phone.See("[screen] Loading");
-            SeeWebViewAtLoginAddress(phone);
+            Phone.SeeWebViewAtLoginAddress(phone);
         }
 
         [Fact]
         public void EmailSignUp_Professional_NeedsAnIndustry_RefusesATakenEmailAndDeclinedTerms()
         {
-            var taken = ExistingAccount("pw");
+            var taken = Phone.ExistingAccount("pw");
             using var phone = new Phone();
             phone.See("[screen] Login").Do("tap Sign Up").See("[screen] SignUp").Do("tap btnProfessional").See("Picker pckIndustry")
                 .Do($"type txtEmail {taken}").Do("type txtPassword pw-2").Do("tap btnSignUp")
@@ -80,9 +65,9 @@ namespace Dalvaren.Tests
             phone.Do("pick pckIndustry Tech").Do("type txtPassword pw-2").Do("tap btnSignUp")
                 .See($"Label \"An account already exists for {taken}. Please sign in instead.\"");
 
-            var email = NewEmail();
+            var email = Phone.NewEmail();
             phone.Do($"type txtEmail {email}").Do("type txtPassword pw-2").Do("tap btnSignUp");
-            SeeWebViewAtLoginAddress(phone);
+            Phone.SeeWebViewAtLoginAddress(phone);
             var account = Phone.Service.Accounts.Single(a => a.Email == email);
             Assert.Equal(("B", 12, true), (account.AccountType, account.IndustryID.Value, account.MarketingOptIn.Value));
         }
@@ -90,16 +75,16 @@ namespace Dalvaren.Tests
         [Fact]
         public void GoogleSignUp_ThenGoogleSignIn_LandInTheWebView()
         {
-            var email = NewEmail();
+            var email = Phone.NewEmail();
             using var phone = new Phone();
             phone.See("[screen] Login").Do("tap Sign Up").See("[screen] SignUp").Do("tap btnPersonal").See("Switch swtTerms off").Do("tap googleSignup");
             AnswerConsents(phone);
             phone.See("[browser] " + Phone.Service.BaseUrl + "api/v1/mobile/GetAuth?app=MobileApp&provider=GOOGLE").Do($"signin {email}");
-            SeeWebViewAtLoginAddress(phone);
+            Phone.SeeWebViewAtLoginAddress(phone);
 
             using var other = new Phone();
             other.See("[screen] Login").Do("tap googleLogin").See("[browser]").Do($"signin {email}");
-            SeeWebViewAtLoginAddress(other);
+            Phone.SeeWebViewAtLoginAddress(other);
         }
 
         [Fact]
@@ -108,13 +93,13 @@ namespace Dalvaren.Tests
             using var phone = new Phone();
             phone.See("[screen] Login").Do("tap facebookLogin").See("[browser]").Do("close").See("Label \"Cancelled\"");
             phone.Do("tap facebookLogin").See("[browser]").Do("signin").See("Label \"The sign-in service was given no account\"");
-            phone.Do("tap googleLogin").See("[browser]").Do($"signin {NewEmail()}").See("Label \"No account is linked to this sign-in\"");
+            phone.Do("tap googleLogin").See("[browser]").Do($"signin {Phone.NewEmail()}").See("Label \"No account is linked to this sign-in\"");
         }
 
         [Fact]
         public void ForgotPassword_AnswersAKnownEmailWithSuccessAndAnUnknownOneWithError()
         {
-            var email = ExistingAccount("pw");
+            var email = Phone.ExistingAccount("pw");
             using var phone = new Phone();
             phone.See("[screen] Login").Do("tap Forgot Password").See("[screen] ForgotPassword")
                 .Do($"type txtEmail {email}").Do("tap btnSubmit").See($"[alert] Success: A link to reset your password was sent to {email}").Do("answer OK")

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net.Http;
+using System.Text;
 using Android.Headless;
 using Dalvaren.Stubs.Server;
 using Xunit;
@@ -43,6 +45,28 @@ namespace Dalvaren.Tests
             Device.Launch(launch);
         }
 
+        public static string NewEmail() => $"user-{Guid.NewGuid():N}@example.com";
+
+        /// <summary>An account made through the service's own sign-up, as another phone would.</summary>
+        public static string ExistingAccount(string password)
+        {
+            var email = NewEmail();
+            var body = $"{{\"AccountType\":\"P\",\"Email\":\"{email}\",\"PW\":\"{password}\",\"TermsOptIn\":true}}";
+            new HttpClient().PostAsync(Service.BaseUrl + "api/v1/mobile/signup", new StringContent(body, Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode();
+            return email;
+        }
+
+        public static void SeeWebViewAtLoginAddress(Phone phone) => phone.See("WebView mobileweb " + Service.BaseUrl + "user/ssl?idx=");
+
+        /// <summary>A new phone signed in through the Login page, showing the web view.</summary>
+        public static Phone SignedIn(string home = null)
+        {
+            var phone = new Phone(home: home);
+            phone.See("[screen] Login").Do($"type txtEmail {ExistingAccount("pw")}").Do("type txtPassword pw").Do("tap btnSignIn");
+            SeeWebViewAtLoginAddress(phone);
+            return phone;
+        }
+
         public Phone Do(string command)
         {
             Device.Command(command);
@@ -53,6 +77,14 @@ namespace Dalvaren.Tests
         {
             Assert.True(Device.Wait(text, seconds), $"not seen: {text}\n--- device output ---\n{Device.Output}");
             return this;
+        }
+
+        /// <summary>What the screen shows now.</summary>
+        public string Screen()
+        {
+            var before = Device.Output.Length;
+            Device.Command("screen");
+            return Device.Output.Substring(before);
         }
 
         public void Dispose()

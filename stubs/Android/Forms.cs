@@ -132,13 +132,17 @@ namespace Xamarin.Forms
 
         public HeadlessTicker(HeadlessDevice device) { _device = device; }
 
-        protected override void EnableTimer() =>
+        protected override void EnableTimer()
+        {
+            _device.Animating = true;
             _timer = new Timer(_ => _device.Post(() => SendSignals()), null, 16, 16);
+        }
 
         protected override void DisableTimer()
         {
             _timer?.Dispose();
             _timer = null;
+            _device.Animating = false;
         }
     }
 }

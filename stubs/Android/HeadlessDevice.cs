@@ -32,6 +32,9 @@ namespace Android.Headless
         public bool DarkTheme { get; private set; }
         public bool Closed { get; private set; }
 
+        /// <summary>While an animation runs, commands wait for it to end, as a person would.</summary>
+        internal volatile bool Animating;
+
         readonly BlockingCollection<Action> _queue = new BlockingCollection<Action>();
         readonly Thread _mainThread;
         readonly List<Activity> _activities = new List<Activity>();
@@ -197,6 +200,7 @@ namespace Android.Headless
                 return;
             }
             lock (_output) _mark = _output.Length;
+            SpinWait.SpinUntil(() => !Animating, TimeSpan.FromSeconds(5));
 
             switch (verb)
             {
@@ -545,6 +549,8 @@ namespace Android.Headless
                     _shownPage.IsPlatformEnabled = true;
                     _shownPage.SendAppearing();
                 }
+                if (_VisiblePage() != _shownPage)
+                    _PrintScreen();
             }
             if (_shownPage == null)
                 return;
@@ -557,6 +563,11 @@ namespace Android.Headless
                     renderer.SetElement(webView);
                 }
             }
+            _PrintScreen();
+        }
+
+        void _PrintScreen()
+        {
             var screen = _Screen();
             if (screen != _shownScreen)
             {
