@@ -68,3 +68,70 @@ namespace Dalvaren.Tests
         }
     }
 }
+
+namespace Dalvaren.Tests
+{
+    using System.Collections.Generic;
+    using Dalvaren.Shared.JSON.Auth.Apple;
+    using Dalvaren.Shared.JSON.SummaryEvent;
+
+    public class SharedModelRulesTests
+    {
+        [Fact]
+        public void Percentages_TruncateAndGiveZeroWithoutATotal()
+        {
+            var ev = new MobileEventJSON { TicketsSold = 2, TicketsTotalQty = 3, CheckinYes = 7, CheckinTotal = 9 };
+            Assert.Equal((66, 77), (ev.TicketsPct, ev.CheckinPct));
+            Assert.Equal((0, 0), (new MobileEventJSON { TicketsSold = 4 }.TicketsPct, new MobileEventJSON { CheckinYes = 1 }.CheckinPct));
+
+            var ticket = new MobileTicketJSON { SoldQty = 5, AvailableQty = 10, CheckinYes = 1, CheckinTotal = 3 };
+            Assert.Equal((50, 33), (ticket.TicketsPct, ticket.CheckinPct));
+            Assert.Equal(0, new MobileTicketJSON { SoldQty = 5 }.TicketsPct);
+        }
+
+        [Fact]
+        public void IsCurrent_UntilSevenDaysAfterTheEvent()
+        {
+            bool Current(int daysAgo) => new MobileEventListEventJSON { EventDate = DateTime.Now.Date.AddDays(-daysAgo) }.IsCurrent;
+            Assert.True(Current(-30));
+            Assert.True(Current(0));
+            Assert.True(Current(7));
+            Assert.False(Current(8));
+        }
+
+        [Fact]
+        public void TimezoneOffset_KeepsWholeSignedHours()
+        {
+            Assert.Equal("+0", new TimezoneJSON("UTC").TimeZoneOffset);
+            Assert.Equal("+5", new TimezoneJSON("Asia/Kolkata").TimeZoneOffset);
+            Assert.Equal("-3", new TimezoneJSON("Etc/GMT+3").TimeZoneOffset);
+            Assert.Throws<TimeZoneNotFoundException>(() => new TimezoneJSON("Nowhere/Else"));
+        }
+
+        [Fact]
+        public void Returns_DictionarySetRemoveAndToBaseReturn()
+        {
+            var dict = new DictionaryReturn<int>(true).Set("a", 1).Set("b", 2).Remove("a").Remove("missing");
+            Assert.Equal(new Dictionary<string, int> { ["b"] = 2 }, dict.Data);
+            Assert.Throws<ArgumentException>(() => dict.Set("b", 3));
+
+            var plain = new DataReturn<int>(false, "Token Expired", 42).ToBaseReturn();
+            Assert.Equal((typeof(BaseReturn), false, "Token Expired"), (plain.GetType(), plain.Success, plain.Message));
+        }
+
+        [Fact]
+        public void SmallModelRules_AdDataCardLocationAndAppleResponse()
+        {
+            Assert.False(new AdDataJSON(" ", null).HasAdData());
+            Assert.True(new AdDataJSON(null, "spring").HasAdData());
+
+            var location = new CardLocationJSON { URL = "  https://maps.example/a \n" };
+            location.CleanUp();
+            Assert.Equal("https://maps.example/a", location.URL);
+            new CardLocationJSON().CleanUp();
+
+            var response = Auth_Response.FromJSON("{\"id_token\":\"a.b.c\",\"access_token\":\"at\",\"refresh_token\":\"rt\",\"error\":\"invalid_grant\"}");
+            Assert.Equal(("a.b.c", "at", "rt", "invalid_grant"), (response.ID_Token, response.Access_Token, response.Refresh_Token, response.Err));
+        }
+    }
+}

@@ -29,7 +29,8 @@ namespace Android.Headless
 
         public string Home { get; }
         public Assembly AppAssembly { get; }
-        public bool DarkTheme { get; private set; }
+        /// <summary>The phone's theme setting, kept in DEVICE_HOME/theme.</summary>
+        public bool DarkTheme => File.Exists(Path.Combine(Home, "theme")) && File.ReadAllText(Path.Combine(Home, "theme")) == "dark";
         public bool Closed { get; private set; }
 
         /// <summary>While an animation runs, commands wait for it to end, as a person would.</summary>
@@ -219,7 +220,10 @@ namespace Android.Headless
                 case "launch": _Invoke(() => Launch(Arg(1))); break;
                 case "pause": _Invoke(() => _Top?.Pause()); break;
                 case "resume": _Invoke(() => _Top?.Resume()); break;
-                case "theme": DarkTheme = Arg(1) == "dark"; Console.WriteLine("[device] theme " + (DarkTheme ? "dark" : "light")); break;
+                case "theme":
+                    File.WriteAllText(Path.Combine(Home, "theme"), Arg(1) == "dark" ? "dark" : "light");
+                    Console.WriteLine("[device] theme " + (DarkTheme ? "dark" : "light"));
+                    break;
                 case "quit": Quit(); break;
                 default: Console.WriteLine("[device] unknown command: " + verb); break;
             }

@@ -49,7 +49,8 @@ namespace Dalvaren.MobileApp.Common {
                 _CheckAndExecuteCommand(data);
             };
 
-            AccountID = App.ViewModel.AccountID;
+            // A signed-out viewer (a "view" or "user/ssl" link) has no stored AccountID to read.
+            AccountID = App.ViewModel.IsLoggedIn() ? App.ViewModel.AccountID : 0;
             GoToUrl(App.ViewModel.LoginUrl);
         }
 

@@ -24,10 +24,10 @@ namespace Dalvaren.Shared.JSON
                 // Local date minus event date is positive for past events, so the offset grows as
                 // the event recedes.
                 var offset = DateTime.Now.Date - this.EventDate;
-                var cutoff = TimeSpan.FromDays(-7);
-                // offset > -7 days means the event was fewer than 7 days ago or is still ahead;
+                var cutoff = TimeSpan.FromDays(7);
+                // offset <= 7 days means the event was at most 7 days ago or is still ahead;
                 // events far ahead count as current.
-                return offset > cutoff;
+                return offset <= cutoff;
             }
         }
     }
