@@ -1,5 +1,5 @@
 // Stand-in for the app's web service: accounts, sessions (IDX and API key), push tokens, sign-in
-// identities, error reports and payments, all kept in memory. Each request is printed as one line.
+// identities, error reports and payments, all kept in memory. Each request is printed as one line once it is answered.
 using System.Collections.Concurrent;
 using System.Security.Cryptography;
 using Dalvaren.Shared;
@@ -77,8 +77,8 @@ namespace Dalvaren.Stubs.Server
                 context.Request.EnableBuffering();
                 var body = await new StreamReader(context.Request.Body).ReadToEndAsync();
                 context.Request.Body.Position = 0;
-                Console.WriteLine($"[server] {context.Request.Method} {context.Request.Path}{context.Request.QueryString} {body}".TrimEnd());
                 await next();
+                Console.WriteLine($"[server] {context.Request.Method} {context.Request.Path}{context.Request.QueryString} {body} -> {context.Response.StatusCode}");
             });
 
             const string api = "/api/v1/";
