@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using Xunit;
 
 namespace Dalvaren.Tests
@@ -45,6 +46,7 @@ namespace Dalvaren.Tests
             Assert.False(phone.Device.Wait("mobile/logout", 1));
 
             phone.Do($"open {Base}user/sign-in").See("POST /api/v1/mobile/logout");
+            Assert.True(SpinWait.SpinUntil(() => !MobileApp.App.ViewModel.IsLoggedIn(), 5000));
             phone.Start();
             phone.See("[screen] Login");
             Assert.False(phone.Device.Wait("[screen] GVWeb", 2));
