@@ -42,7 +42,7 @@ namespace Android.OS
         public void PutString(string key, string value) => Values[key] = value;
     }
 
-    public enum BuildVersionCodes { Base = 1, Froyo = 8, Lollipop = 21, M = 23, Q = 29 }
+    public enum BuildVersionCodes { Q = 29 }
 
     public static class Build
     {
@@ -77,9 +77,9 @@ namespace Android.Content.PM
     [Flags]
     public enum ConfigChanges { Orientation = 0x80, ScreenSize = 0x400 }
 
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1 }
+    public enum ScreenOrientation { Portrait = 1 }
 
-    public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
+    public enum LaunchMode { SingleTop = 1 }
 }
 
 namespace Android.Content.Res
@@ -89,10 +89,7 @@ namespace Android.Content.Res
 
 namespace Android.Graphics
 {
-    public struct Color
-    {
-        public byte R, G, B, A;
-    }
+    public struct Color { }
 }
 
 namespace Android.Widget
@@ -124,7 +121,7 @@ namespace Android.Util
 namespace Android.Content
 {
     [Flags]
-    public enum ActivityFlags { NewTask = 0x10000000, ClearTop = 0x4000000, SingleTop = 0x20000000 }
+    public enum ActivityFlags { ClearTop = 0x4000000 }
 
     public class Context
     {
@@ -263,7 +260,7 @@ namespace Android.App
     public class Service : Context { }
 
     [Flags]
-    public enum PendingIntentFlags { OneShot = 0x40000000, UpdateCurrent = 0x8000000 }
+    public enum PendingIntentFlags { OneShot = 0x40000000 }
 
     public class PendingIntent
     {

@@ -26,8 +26,6 @@ namespace Xamarin.Forms
 
     public static class Forms
     {
-        public static bool IsInitialized { get; private set; }
-
         /// <summary>Points Xamarin.Forms at the headless device: platform services, resources, stored properties, alerts.</summary>
         public static void Init(Context activity, Bundle bundle)
         {
@@ -38,7 +36,6 @@ namespace Xamarin.Forms
             DependencyService.Register<IDeserializer, PropertiesFile>();
             MessagingCenter.Unsubscribe<Page, AlertArguments>(typeof(Forms), Page.AlertSignalName);
             MessagingCenter.Subscribe<Page, AlertArguments>(typeof(Forms), Page.AlertSignalName, (page, alert) => HeadlessDevice.Current.ShowAlert(alert));
-            IsInitialized = true;
         }
 
         class SystemResources : ISystemResourcesProvider

@@ -5,14 +5,13 @@ using System.Threading.Tasks;
 
 namespace Plugin.InAppBilling
 {
-    public enum ItemType { InAppPurchase, Subscription }
+    public enum ItemType { InAppPurchase }
 
     public enum PurchaseError { GeneralError, UserCancelled, ItemUnavailable, ServiceUnavailable }
 
     public class InAppBillingPurchase
     {
         public string Id { get; set; }
-        public string ProductId { get; set; }
     }
 
     public class InAppBillingPurchaseException : Exception
@@ -51,8 +50,6 @@ namespace Plugin.InAppBilling
 
             var purchase = NextPurchase;
             NextPurchase = null;
-            if (purchase != null)
-                purchase.ProductId = productId;
             return Task.FromResult(purchase);
         }
     }

@@ -82,10 +82,10 @@ namespace Dalvaren.Stubs.Server
             });
 
             const string api = "/api/v1/";
-            _Post(app, api + "mobile/signup", _Signup);
+            _Post(app, api + "mobile/signup", (body, context) => _Signup(body, context, sso: false));
             _Post(app, api + "mobile/login", _Login);
             _Post(app, api + "mobile/loginSSO", _LoginSSO);
-            _Post(app, api + "mobile/signupSSO", _SignupSSO);
+            _Post(app, api + "mobile/signupSSO", (body, context) => _Signup(body, context, sso: true));
             _Post(app, api + "mobile/RegisterAppleASSO", (body, _) =>
             {
                 AppleAccounts.Enqueue(body.ToObject<AppleAccount>());
@@ -148,8 +148,6 @@ namespace Dalvaren.Stubs.Server
             {
                 var text = await new StreamReader(context.Request.Body).ReadToEndAsync();
                 var body = JToken.Parse(string.IsNullOrWhiteSpace(text) ? "{}" : text);
-                if (body.Type == JTokenType.String)
-                    body = JToken.Parse((string)body);
                 BaseReturn answer;
                 lock (app)
                     answer = handle(body, context);
@@ -157,7 +155,8 @@ namespace Dalvaren.Stubs.Server
             });
         }
 
-        BaseReturn _Signup(JToken body, HttpContext context)
+        /// <summary>mobile/signup (email and password) and mobile/signupSSO (a sign-in token that names the email).</summary>
+        BaseReturn _Signup(JToken body, HttpContext context, bool sso)
         {
             var fields = body.ToObject<SignUpFieldsJSON>();
             try
@@ -168,22 +167,9 @@ namespace Dalvaren.Stubs.Server
             {
                 return new MobileReturnLogin(false, ex.Message);
             }
-            if (string.IsNullOrWhiteSpace(fields.PW))
-                return new MobileReturnLogin(false, "Password cannot be blank");
-            return _CreateAndSignIn(fields, fields.Email, SSOJSON.Providers.None, context);
-        }
-
-        BaseReturn _SignupSSO(JToken body, HttpContext context)
-        {
-            var fields = body.ToObject<SignUpFieldsJSON>();
-            try
-            {
-                fields.Validate();
-            }
-            catch (Exception ex)
-            {
-                return new MobileReturnLogin(false, ex.Message);
-            }
+            if (!sso)
+                return string.IsNullOrWhiteSpace(fields.PW) ? new MobileReturnLogin(false, "Password cannot be blank")
+                    : _CreateAndSignIn(fields, fields.Email, SSOJSON.Providers.None, context);
             if (fields.SSO == null || !SignInTokens.TryRemove(fields.SSO.IdToken ?? "", out var identity) || identity.Provider != fields.SSO.Provider)
                 return new MobileReturnLogin(false, "The sign-in could not be verified");
             return _CreateAndSignIn(fields, identity.Email, identity.Provider, context);

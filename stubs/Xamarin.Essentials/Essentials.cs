@@ -12,9 +12,7 @@ namespace Xamarin.Essentials
 {
     public static class Platform
     {
-        public static Activity CurrentActivity { get; private set; }
-
-        public static void Init(Activity activity, Bundle bundle) => CurrentActivity = activity;
+        public static void Init(Activity activity, Bundle bundle) { }
     }
 
     public static class AppInfo
@@ -67,8 +65,6 @@ namespace Xamarin.Essentials
         public string FullPath { get; }
 
         public string ContentType { get; set; }
-
-        public string FileName => Path.GetFileName(FullPath);
     }
 
     public class ReadOnlyFile : FileBase
@@ -89,9 +85,9 @@ namespace Xamarin.Essentials
             File = file;
         }
 
-        public string Title { get; set; }
+        public string Title { get; }
 
-        public ReadOnlyFile File { get; set; }
+        public ReadOnlyFile File { get; }
     }
 
     public class ShareFileRequest
@@ -102,9 +98,9 @@ namespace Xamarin.Essentials
             File = file;
         }
 
-        public string Title { get; set; }
+        public string Title { get; }
 
-        public ShareFile File { get; set; }
+        public ShareFile File { get; }
     }
 
     static class Files
@@ -150,7 +146,7 @@ namespace Xamarin.Essentials
             }
         }
 
-        public Dictionary<string, string> Properties { get; set; } = new Dictionary<string, string>();
+        public Dictionary<string, string> Properties { get; } = new Dictionary<string, string>();
 
         public string AccessToken => Properties.TryGetValue("access_token", out var token) ? token : null;
 
