@@ -28,6 +28,13 @@ namespace Dalvaren.Tests
 
             var badAccount = ExportKey.Parse(Cryptography.Encrypt($"{DateTime.UtcNow.Ticks};abc"));
             Assert.Equal("Invalid Token", badAccount.Message);
+            Assert.Null(Cryptography.Decrypt("not a key"));
+
+            Environment.SetEnvironmentVariable("DALVAREN_EXPORT_KEY", "OTHERKEY");
+            string otherDeployment;
+            try { otherDeployment = ExportKey.Create(42); }
+            finally { Environment.SetEnvironmentVariable("DALVAREN_EXPORT_KEY", null); }
+            Assert.False(ExportKey.Parse(otherDeployment).Success);
         }
 
         [Fact]
@@ -113,7 +120,7 @@ namespace Dalvaren.Tests
         {
             var dict = new DictionaryReturn<int>(true).Set("a", 1).Set("b", 2).Remove("a").Remove("missing");
             Assert.Equal(new Dictionary<string, int> { ["b"] = 2 }, dict.Data);
-            Assert.Throws<ArgumentException>(() => dict.Set("b", 3));
+            Assert.Equal(3, dict.Set("b", 3).Data["b"]);
 
             var plain = new DataReturn<int>(false, "Token Expired", 42).ToBaseReturn();
             Assert.Equal((typeof(BaseReturn), false, "Token Expired"), (plain.GetType(), plain.Success, plain.Message));

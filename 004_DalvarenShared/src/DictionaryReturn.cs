@@ -31,7 +31,7 @@ namespace Dalvaren.Shared
 
         public DictionaryReturn<T> Set(string key, T value)
         {
-            Data.Add(key, value);
+            Data[key] = value;
 
             return this;
         }

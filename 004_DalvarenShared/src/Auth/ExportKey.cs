@@ -26,8 +26,9 @@ namespace Dalvaren.Shared.Auth
         {
             var result = new DataReturn<int>();
             var decrypted = Cryptography.Decrypt(key);
-            // An account ID containing ';' would give more than two parts and be rejected.
-            var parts = decrypted.Split(new char[] { ';' });
+            // An account ID containing ';' would give more than two parts and be rejected; a key
+            // that does not decrypt (null) gives one part.
+            var parts = (decrypted ?? string.Empty).Split(new char[] { ';' });
 
             if (parts.Length != 2)
             {

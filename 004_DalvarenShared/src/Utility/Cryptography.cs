@@ -9,7 +9,11 @@ namespace Dalvaren.Shared.Utility
     public static class Cryptography
     {
         private static readonly byte[] _CRYPTO_IV = { 0x12, 0x34, 0x56, 0x78, 0x90, 0xab, 0xcd, 0xef };
-        private static readonly byte[] _CRYPTO_KEY = Encoding.UTF8.GetBytes(@"CHANGEME");
+        /// <summary>
+        /// The environment variable DALVAREN_EXPORT_KEY (8 characters), when set, replaces the built-in
+        /// key; the app that creates keys and the service that parses them must share it.
+        /// </summary>
+        private static byte[] _CRYPTO_KEY => Encoding.UTF8.GetBytes(Environment.GetEnvironmentVariable("DALVAREN_EXPORT_KEY") ?? @"CHANGEME");
 
         public static string Decrypt(string toDecrypt)
         {
@@ -32,9 +36,10 @@ namespace Dalvaren.Shared.Utility
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                resultData = e.Message;
+                // Text that does not decrypt gives null, never the error message as plaintext.
+                resultData = null;
             }
             return resultData;
         }
@@ -61,9 +66,10 @@ namespace Dalvaren.Shared.Utility
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                resultData = e.Message;
+                // A failed encryption gives null, never the error message as ciphertext.
+                resultData = null;
             }
 
             return resultData;
