@@ -23,7 +23,7 @@ namespace Dalvaren.MobileApp.Droid
 
             if (e.OldElement != null)
             {
-                var gvwebview = (GVWebView)Element;
+                var gvwebview = (GVWebView)e.OldElement;
                 gvwebview.Cleanup();
             }
 

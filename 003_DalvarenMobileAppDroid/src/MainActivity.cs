@@ -37,7 +37,10 @@ namespace Dalvaren.MobileApp.Droid
             Xamarin.Essentials.Platform.Init(this, bundle);
             Xamarin.Forms.Forms.Init(this, bundle);
 
+#if DEBUG
+            // Remote debugging of the web view's pages is for debug builds only.
             WebView.SetWebContentsDebuggingEnabled(true);
+#endif
 
             CrossCurrentActivity.Current.Activity = this;
 

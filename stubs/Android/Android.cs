@@ -42,7 +42,7 @@ namespace Android.OS
         public void PutString(string key, string value) => Values[key] = value;
     }
 
-    public enum BuildVersionCodes { Q = 29 }
+    public enum BuildVersionCodes { O = 26, Q = 29 }
 
     public static class Build
     {
@@ -273,7 +273,7 @@ namespace Android.App
     public class Notification
     {
         internal int Id, Icon;
-        internal string Title, Text;
+        internal string Title, Text, ChannelId;
         internal PendingIntent ContentIntent;
 
         public class Builder
@@ -287,13 +287,25 @@ namespace Android.App
             public Builder SetContentText(string text) { _notification.Text = text; return this; }
             public Builder SetAutoCancel(bool autoCancel) => this;
             public Builder SetContentIntent(PendingIntent intent) { _notification.ContentIntent = intent; return this; }
+            public Builder SetChannelId(string channelId) { _notification.ChannelId = channelId; return this; }
             public Notification Build() => _notification;
         }
+    }
+
+    public enum NotificationImportance { Default = 3 }
+
+    public class NotificationChannel
+    {
+        internal readonly string Id;
+
+        public NotificationChannel(string id, string name, NotificationImportance importance) { Id = id; }
     }
 
     public class NotificationManager
     {
         public static NotificationManager FromContext(Context context) => new NotificationManager();
+
+        public void CreateNotificationChannel(NotificationChannel channel) => HeadlessDevice.Current.NotificationChannels.Add(channel.Id);
 
         public void Notify(int id, Notification notification) => HeadlessDevice.Current.Notify(id, notification);
     }

@@ -40,6 +40,7 @@ namespace Android.Headless
         readonly List<Activity> _activities = new List<Activity>();
         readonly List<(string Text, string[] Buttons, Action<string> Answer)> _dialogs = new List<(string, string[], Action<string>)>();
         readonly List<Notification> _notifications = new List<Notification>();
+        internal readonly HashSet<string> NotificationChannels = new HashSet<string>();
         readonly ConditionalWeakTable<WebView, WebViewRenderer> _renderers = new ConditionalWeakTable<WebView, WebViewRenderer>();
         readonly StringBuilder _output = new StringBuilder();
         readonly TextWriter _console;
@@ -418,8 +419,14 @@ namespace Android.Headless
             }));
         }
 
+        /// <summary>As on Android 8.0 and later (this device runs 10), a notification on no created channel is dropped.</summary>
         public void Notify(int id, Notification notification)
         {
+            if (notification.ChannelId == null || !NotificationChannels.Contains(notification.ChannelId))
+            {
+                Console.WriteLine("[device] notification dropped: its channel was never created");
+                return;
+            }
             _notifications.RemoveAll(n => n.Id == id);
             notification.Id = id;
             _notifications.Add(notification);

@@ -13,6 +13,7 @@ namespace Dalvaren.MobileApp.Droid.Notifications
     public class MyFirebaseMessagingService : FirebaseMessagingService
     {
         const string TAG = "MyFirebaseMsgService";
+        const string CHANNEL_ID = "dalvaren_messages";
         public override void OnMessageReceived(RemoteMessage message)
         {
             var notification = message.GetNotification();
@@ -47,6 +48,11 @@ namespace Dalvaren.MobileApp.Droid.Notifications
                         .SetContentIntent(pendingIntent);
 
             var notificationManager = NotificationManager.FromContext(this);
+            // Android 8.0 and later show a notification only on a channel the app has created.
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.O) {
+                notificationManager.CreateNotificationChannel(new NotificationChannel(CHANNEL_ID, "Dalvaren", NotificationImportance.Default));
+                notificationBuilder.SetChannelId(CHANNEL_ID);
+            }
             notificationManager.Notify(0, notificationBuilder.Build());
 #pragma warning restore CS0618 // Type or member is obsolete
         }
