@@ -79,7 +79,9 @@ namespace Dalvaren.Tests
             using var phone = new Phone();
             phone.See("[screen] Login").Do("tap Sign Up").See("[screen] SignUp").Do("tap btnPersonal").See("Switch swtTerms off").Do("tap googleSignup");
             AnswerConsents(phone);
-            phone.See("[browser] " + Phone.Service.BaseUrl + "api/v1/mobile/GetAuth?app=MobileApp&provider=GOOGLE").Do($"signin {email}");
+            phone.See("[browser] " + Phone.Service.BaseUrl + "api/v1/mobile/GetAuth?app=MobileApp&provider=GOOGLE");
+            Assert.Contains("Button facebookSignup [fb_logo.png] (disabled)", phone.Screen());
+            phone.Do($"signin {email}");
             Phone.SeeWebViewAtLoginAddress(phone);
 
             using var other = new Phone();

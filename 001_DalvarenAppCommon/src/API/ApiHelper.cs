@@ -104,7 +104,7 @@ namespace Dalvaren.AppCommon.API
             if (String.IsNullOrWhiteSpace(json)) throw new ArgumentException("JSON cannot be blank");
 
             var request = _BuildRequest(endpoint, method);
-            // This string is handed to the JSON body serializer as it stands.
+            // RestSharp 106 sends a string body as it stands, without serializing it again.
             request.AddJsonBody(json);
 
             var result = await _SubmitRequestAsync<T>(request);

@@ -68,14 +68,14 @@ namespace Dalvaren.AppCommon.Model
             }
             catch (TaskCanceledException)
             {
-                AuthTcs.SetException(cancelledException);
+                AuthTcs.TrySetException(cancelledException);
             }
             catch (Exception ex)
             {
                 if (ex.Message.Contains("com.apple.AuthenticationServices.AuthorizationError error 1001"))
-                    AuthTcs.SetException(cancelledException);
+                    AuthTcs.TrySetException(cancelledException);
                 else
-                    AuthTcs.SetException(ex);
+                    AuthTcs.TrySetException(ex);
             }
         }
 
@@ -93,9 +93,9 @@ namespace Dalvaren.AppCommon.Model
 
             if (authToken == null)
             {
-                // Properties is read without a null check, so this only runs when a result came
-                // back.
-                string error = r?.Properties["err"];
+                // No result, or a result without an "err" property, leaves error null.
+                string error = null;
+                r?.Properties.TryGetValue("err", out error);
                 if (error == null)
                     throw new ArgumentException("AuthToken was null");
 
@@ -105,7 +105,7 @@ namespace Dalvaren.AppCommon.Model
             // Anything from the first '#' on is dropped, e.g. "abc#_=_" becomes "abc".
             authToken = CleanToken(authToken);
 
-            AuthTcs.SetResult(authToken);
+            AuthTcs.TrySetResult(authToken);
         }
 
         private async Task<WebAuthenticatorResult> AuthBrowser()
@@ -187,8 +187,8 @@ namespace Dalvaren.AppCommon.Model
 
             //user canceled
             TaskCanceledException ex = new TaskCanceledException("Cancelled");
-            // Once an attempt has been cancelled here, AuthTcs must not be completed again by
-            // SetAuthTokenResult.
+            // Once an attempt has been cancelled here, a later outcome of its auth task leaves
+            // AuthTcs as it is (the Try forms in GetAuthToken and SetAuthTokenResult).
             Current.AuthTcs.SetException(ex);
             Current = null;
         }

@@ -55,15 +55,17 @@ namespace Dalvaren.AppCommon.ViewModels
             this.MainVM = main;
         }
 
+        private ICommand loginCommand, fbLoginCommand, gLoginCommand, aLoginCommand;
+
         /// <summary>
-        /// Each get builds a new Command, so ChangeCanExecute in refreshCanExecute reaches a fresh
-        /// instance rather than one a view already bound.
+        /// Each command is built once, so ChangeCanExecute in refreshCanExecute reaches the instance
+        /// a view bound.
         /// </summary>
         public ICommand LoginCommand
         {
             get
             {
-                return new Command(async () => await Login(),
+                return loginCommand ??= new Command(async () => await Login(),
                     () => IsNotWorking);
             }
         }
@@ -72,7 +74,7 @@ namespace Dalvaren.AppCommon.ViewModels
         {
             get
             {
-                return new Command(async () => await SSOLogin(SSOJSON.Providers.FACEBOOK),
+                return fbLoginCommand ??= new Command(async () => await SSOLogin(SSOJSON.Providers.FACEBOOK),
                     () => IsNotWorking);
             }
         }
@@ -81,7 +83,7 @@ namespace Dalvaren.AppCommon.ViewModels
         {
             get
             {
-                return new Command(async () => await SSOLogin(SSOJSON.Providers.GOOGLE),
+                return gLoginCommand ??= new Command(async () => await SSOLogin(SSOJSON.Providers.GOOGLE),
                     () => IsNotWorking);
             }
         }
@@ -90,7 +92,7 @@ namespace Dalvaren.AppCommon.ViewModels
         {
             get
             {
-                return new Command(async () => await SSOLogin(SSOJSON.Providers.APPLE),
+                return aLoginCommand ??= new Command(async () => await SSOLogin(SSOJSON.Providers.APPLE),
                     () => IsNotWorking);
             }
         }
@@ -99,8 +101,7 @@ namespace Dalvaren.AppCommon.ViewModels
         protected abstract LoginAttempt CreateLoginAttempt();
 
         /// <summary>
-        /// Unlike Login, this path leaves Password and IsWorking alone in finally; IsWorking is
-        /// cleared only through Fail, so after a successful SSO login it stays true.
+        /// Unlike Login, this path leaves Password alone in finally.
         /// </summary>
         private async Task SSOLogin(SSOJSON.Providers provider)
         {
@@ -116,6 +117,7 @@ namespace Dalvaren.AppCommon.ViewModels
             }
             finally
             {
+                IsWorking = false;
                 refreshCanExecute();
             }
         }

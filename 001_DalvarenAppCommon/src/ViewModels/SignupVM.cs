@@ -180,14 +180,16 @@ namespace Dalvaren.AppCommon.ViewModels
             this.page = pg;
         }
 
+        private ICommand aSignupCommand, fbSignupCommand, gSignupCommand, signupCommand;
+
         /// <summary>
-        /// Each get builds a new Command, so refreshing CanExecute only touches that new instance.
+        /// Each command is built once, so refreshing CanExecute reaches the instance a view bound.
         /// </summary>
         public ICommand ASignupCommand
         {
             get
             {
-                return new Command(async () => await _SSOSignup(SSOJSON.Providers.APPLE)
+                return aSignupCommand ??= new Command(async () => await _SSOSignup(SSOJSON.Providers.APPLE)
                     , () => IsNotWorking);
             }
         }
@@ -196,7 +198,7 @@ namespace Dalvaren.AppCommon.ViewModels
         {
             get
             {
-                return new Command(async () => await _SSOSignup(SSOJSON.Providers.FACEBOOK)
+                return fbSignupCommand ??= new Command(async () => await _SSOSignup(SSOJSON.Providers.FACEBOOK)
                     , () => IsNotWorking);
             }
         }
@@ -205,7 +207,7 @@ namespace Dalvaren.AppCommon.ViewModels
         {
             get
             {
-                return new Command(async () => await _SSOSignup(SSOJSON.Providers.GOOGLE)
+                return gSignupCommand ??= new Command(async () => await _SSOSignup(SSOJSON.Providers.GOOGLE)
                     , () => IsNotWorking);
             }
         }
@@ -214,7 +216,7 @@ namespace Dalvaren.AppCommon.ViewModels
         {
             get
             {
-                return new Command(async () => await _Signup(),
+                return signupCommand ??= new Command(async () => await _Signup(),
                     () => IsNotWorking);
             }
         }
@@ -330,8 +332,7 @@ namespace Dalvaren.AppCommon.ViewModels
         }
 
         /// <summary>
-        /// The finally block leaves IsWorking alone, so after success it stays true until a failure
-        /// clears it.
+        /// Unlike _Signup, this path leaves Password alone in finally.
         /// </summary>
         private async Task _SSOSignup(SSOJSON.Providers provider)
         {
@@ -347,6 +348,7 @@ namespace Dalvaren.AppCommon.ViewModels
             }
             finally
             {
+                IsWorking = false;
                 _refreshCanExecute();
             }
         }
