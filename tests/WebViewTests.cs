@@ -60,8 +60,8 @@ namespace Dalvaren.Tests
             var export = Uri.EscapeDataString(Base + "user/export.ashx?type=guests");
 
             phone.Do("open gvapp://devicemodel").See("[webview] eval: setDeviceModel('');");
-            phone.Do($"open gvapp://download/{export}/guests.csv").See($"nativeAppDownloadComplete(true, '{downloads}/guests.csv');");
-            phone.Do($"open gvapp://download/{export}/guests.csv").See($"nativeAppDownloadComplete(true, '{downloads}/guests (1).csv');");
+            phone.Do($"open gvapp://download/{export}/guests.csv").See($"nativeAppDownloadComplete(true, \"{downloads}/guests.csv\");");
+            phone.Do($"open gvapp://download/{export}/guests.csv").See($"nativeAppDownloadComplete(true, \"{downloads}/guests (1).csv\");");
             var file = Path.Combine(downloads, "guests.csv");
             Assert.StartsWith("AccountID,Email", File.ReadAllText(file));
             phone.Do("open gvapp://download/guests.csv").See("window.alert('Incorrect Download Arguments');");

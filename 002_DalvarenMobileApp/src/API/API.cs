@@ -59,9 +59,10 @@ namespace Dalvaren.MobileApp.API
                 if (!string.Equals(requestMethod, "GET", StringComparison.CurrentCultureIgnoreCase))
                 {
                     IAsyncResult async = request.BeginGetRequestStream(null, null);
-                    // The wait result is ignored; EndGetRequestStream blocks until the stream is
-                    // ready even after 30 seconds.
-                    async.AsyncWaitHandle.WaitOne(30000); //30 second timeout
+                    // A request still waiting after 30 seconds is aborted, so EndGetRequestStream
+                    // throws a WebException instead of blocking on.
+                    if (!async.AsyncWaitHandle.WaitOne(30000)) //30 second timeout
+                        request.Abort();
 
                     UTF8Encoding encoding = new UTF8Encoding();
 
@@ -73,23 +74,31 @@ namespace Dalvaren.MobileApp.API
                 }
 
                 IAsyncResult async2 = request.BeginGetResponse(null, null);
-                async2.AsyncWaitHandle.WaitOne(30000); //30 second timeout
+                if (!async2.AsyncWaitHandle.WaitOne(30000)) //30 second timeout
+                    request.Abort();
                 httpResponse = (HttpWebResponse)request.EndGetResponse(async2);
             }
             catch (WebException ex)
             {
                 // ex.Response is null for failures with no response, such as DNS errors.
                 HttpWebResponse response = (HttpWebResponse)ex.Response;
+                var status = response?.StatusCode;
+                // The error response holds its connection until it is disposed.
+                response?.Dispose();
 
-                // Only a 403 triggers a refresh, and only once. Any other WebException falls
-                // through to the null response check below.
-                if (!retry && response != null && response.StatusCode == HttpStatusCode.Forbidden)
+                // Only a 403 triggers a refresh, and only once. Any other WebException returns its
+                // message.
+                if (!retry && status == HttpStatusCode.Forbidden)
                 {
                     await Account.RefreshAPIKeyAsync(); //This will go GET auth/revalidate to GET a new API key
 
                     //Now that we have a new API Key, we can retry the call once
                     return await SubmitOperation(endpoint, requestMethod, json, true);
                 }
+
+                rtn.Message = "An exception occured when trying to get response from API. <br/><br/>Exception: " + ex.Message + "<br/><br/>EndPoint:" + endpoint + "<br/><br/>Request Method:" + requestMethod;
+
+                return rtn; //Error
             }
             catch (Exception ex) //All other exceptions
             {
@@ -98,7 +107,7 @@ namespace Dalvaren.MobileApp.API
                 return rtn; //Error
             }
 
-            // Reached after a WebException that was not retried, since httpResponse is still null.
+            // Every failure above has returned; this guards a request that gave no response.
             if (httpResponse == null)
             {
                 rtn.Message = "An exception occured when trying to get response from API. <br/><br/>Exception: There was no response." + "<br/><br/>EndPoint:" + endpoint + "<br/><br/>Request Method:" + requestMethod;

@@ -85,7 +85,8 @@ namespace Dalvaren.MobileApp.Common {
                         continue;
                     }
 
-                    str = str.Replace("undefined", "").Replace("null", "");
+                    // An argument that is the script's undefined or null becomes empty.
+                    str = str == "undefined" || str == "null" ? "" : str;
                     list.Add(str);
                 }
 
@@ -110,9 +111,9 @@ namespace Dalvaren.MobileApp.Common {
             };
 
             dl.OnDownloaded += (sender, dea) => {
-                Eval(string.Format("nativeAppDownloadComplete({0}, '{1}');", 
+                Eval(string.Format("nativeAppDownloadComplete({0}, {1});", 
                     dea.Success.ToString().ToLower(),
-                    dea.FilePath)
+                    JsonConvert.SerializeObject(dea.FilePath))
                 );
             };
 

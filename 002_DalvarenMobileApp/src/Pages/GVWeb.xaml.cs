@@ -86,6 +86,7 @@ namespace Dalvaren.MobileApp.Pages {
                 webGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(60) });
                 Grid.SetRow(buttonBar, 1);
                 Grid.SetRow(mobileweb, 0);
+                Grid.SetRowSpan(mobileweb, 1);
                 buttonBar.IsVisible = true;
             }
         }

@@ -10,9 +10,9 @@ namespace Dalvaren.MobileApp.Pages {
             BindingContext = App.ViewModel;
         }
 
-        protected override void OnAppearing() {
+        protected override async void OnAppearing() {
             base.OnAppearing();
-            VerifyLoggedIn();
+            await VerifyLoggedIn();
         }
 
         /// <summary>
@@ -28,7 +28,13 @@ namespace Dalvaren.MobileApp.Pages {
         /// falls back to native login.
         /// </summary>
         private static async Task VerifyLoggedIn() {
-            await App.ViewModel.RefreshLoginUrl();
+            try {
+                await App.ViewModel.RefreshLoginUrl();
+            }
+            catch (System.Exception) {
+                // A failed refresh still ends on a page: the checks below pick one, and the web
+                // view fetches a missing login address itself.
+            }
 
             if (GoToWebIfSignedIn()) {
                 return;
