@@ -23,6 +23,7 @@ namespace Dalvaren.MobileApp.API
         {
             DataReturn<HttpWebResponse> rtn = new DataReturn<HttpWebResponse>();
             HttpWebResponse httpResponse = null;
+            string failure = "There was no response.";
 
             #region Check for minimum data...
 
@@ -86,8 +87,8 @@ namespace Dalvaren.MobileApp.API
                 // The error response holds its connection until it is disposed.
                 response?.Dispose();
 
-                // Only a 403 triggers a refresh, and only once. Any other WebException returns its
-                // message.
+                // Only a 403 triggers a refresh, and only once. Any other WebException falls
+                // through to the null response check below, with its message.
                 if (!retry && status == HttpStatusCode.Forbidden)
                 {
                     await Account.RefreshAPIKeyAsync(); //This will go GET auth/revalidate to GET a new API key
@@ -96,9 +97,7 @@ namespace Dalvaren.MobileApp.API
                     return await SubmitOperation(endpoint, requestMethod, json, true);
                 }
 
-                rtn.Message = "An exception occured when trying to get response from API. <br/><br/>Exception: " + ex.Message + "<br/><br/>EndPoint:" + endpoint + "<br/><br/>Request Method:" + requestMethod;
-
-                return rtn; //Error
+                failure = ex.Message;
             }
             catch (Exception ex) //All other exceptions
             {
@@ -107,10 +106,10 @@ namespace Dalvaren.MobileApp.API
                 return rtn; //Error
             }
 
-            // Every failure above has returned; this guards a request that gave no response.
+            // Reached after a WebException that was not retried, since httpResponse is still null.
             if (httpResponse == null)
             {
-                rtn.Message = "An exception occured when trying to get response from API. <br/><br/>Exception: There was no response." + "<br/><br/>EndPoint:" + endpoint + "<br/><br/>Request Method:" + requestMethod;
+                rtn.Message = "An exception occured when trying to get response from API. <br/><br/>Exception: " + failure + "<br/><br/>EndPoint:" + endpoint + "<br/><br/>Request Method:" + requestMethod;
 
                 return rtn; //Error
             }
