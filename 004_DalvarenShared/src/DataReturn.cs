@@ -24,13 +24,11 @@ namespace Dalvaren.Shared
 
         public BaseReturn ToBaseReturn()
         {
-            var baseReturn = new BaseReturn
+            return new BaseReturn
             {
                 Success = this.Success,
                 Message = this.Message
             };
-
-            return baseReturn;
         }
     }
 }

@@ -23,7 +23,7 @@ namespace Dalvaren.Shared.JSON
             {
                 // A zero or negative total gives 0 instead of dividing by zero; the cast
                 // truncates, so 2 of 3 sold gives 66, and overselling can exceed 100.
-                return TicketsTotalQty <= 0 ? 0 : (int)((double)TicketsSold / (double)TicketsTotalQty * 100D);
+                return TicketsTotalQty <= 0 ? 0 : (int)((double)TicketsSold / TicketsTotalQty * 100D);
             }
         }
 
@@ -45,7 +45,7 @@ namespace Dalvaren.Shared.JSON
             {
                 // Same rule as TicketsPct: 0 when there is no total, truncated toward zero, e.g. 7
                 // of 9 gives 77.
-                return CheckinTotal <= 0 ? 0 : (int)((double)CheckinYes / (double)CheckinTotal * 100D);
+                return CheckinTotal <= 0 ? 0 : (int)((double)CheckinYes / CheckinTotal * 100D);
             }
         }
 

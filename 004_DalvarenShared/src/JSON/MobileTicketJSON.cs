@@ -17,7 +17,7 @@ namespace Dalvaren.Shared.JSON
         {
             get
             {
-                return CheckinTotal <= 0 ? 0 : (int)((double)CheckinYes / (double)CheckinTotal * 100D);
+                return CheckinTotal <= 0 ? 0 : (int)((double)CheckinYes / CheckinTotal * 100D);
             }
         }
 
@@ -31,7 +31,7 @@ namespace Dalvaren.Shared.JSON
             {
                 // Divides by AvailableQty, not sold plus available; 5 sold of 10 available gives
                 // 50, and 0 available gives 0.
-                return AvailableQty <= 0 ? 0 : (int)((double)SoldQty / (double)AvailableQty * 100D);
+                return AvailableQty <= 0 ? 0 : (int)((double)SoldQty / AvailableQty * 100D);
             }
         }
     }
