@@ -89,8 +89,7 @@ namespace Dalvaren.MobileApp
                 // resolve to the current theme.
                 dict.Clear();
 
-                var theme = ViewModel.Theme;
-                switch (theme)
+                switch (ViewModel.Theme)
                 {
                     case Theme.Light:
                     // Any unrecognised Theme value falls back to the light theme.
@@ -109,8 +108,7 @@ namespace Dalvaren.MobileApp
             var env = DependencyService.Get<IEnvironment>();
 
             //Set OS Theme
-            var theme = env.GetOperatingSystemTheme();
-            ViewModel.Theme = theme;
+            ViewModel.Theme = env.GetOperatingSystemTheme();
 
             //Set App Wide Styles
             _LoadStyle();

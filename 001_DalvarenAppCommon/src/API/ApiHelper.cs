@@ -25,8 +25,7 @@ namespace Dalvaren.AppCommon.API
 
         public ApiHelper(string apiUrl)
         {
-            var url = new Uri(apiUrl);
-            ApiUrl = url;
+            ApiUrl = new Uri(apiUrl);
         }
 
         private RestRequest _AddApiKeyIfPresent(RestRequest request)
@@ -62,8 +61,7 @@ namespace Dalvaren.AppCommon.API
         private RestRequest _BuildRequest(string endpoint, Method method)
         {
             var request = new RestRequest(new Uri(ApiUrl?.ToString() + endpoint), method);
-            request = _AddApiKeyIfPresent(request);
-            return request;
+            return _AddApiKeyIfPresent(request);
         }
 
         private void _BypassSSLInDebug()
@@ -72,8 +70,7 @@ namespace Dalvaren.AppCommon.API
 
         private static T _ParseResponse<T>(string responseString)
         {
-            var obj = JsonConvert.DeserializeObject<T>(responseString);
-            return obj;
+            return JsonConvert.DeserializeObject<T>(responseString);
         }
 
         private async Task<T> _SubmitRequestAsync<T>(RestRequest request)
@@ -93,8 +90,7 @@ namespace Dalvaren.AppCommon.API
 
             // A success body that is empty deserializes to the default of T, which is null for
             // reference types.
-            var result = _ParseResponse<T>(response.Content);
-            return result;
+            return _ParseResponse<T>(response.Content);
         }
 
         private async Task<T> _SubmitRequestWithPayloadAsync<T>(string endpoint, string json, Method method)
@@ -107,9 +103,7 @@ namespace Dalvaren.AppCommon.API
             // RestSharp 106 sends a string body as it stands, without serializing it again.
             request.AddJsonBody(json);
 
-            var result = await _SubmitRequestAsync<T>(request);
-
-            return result;
+            return await _SubmitRequestAsync<T>(request);
         }
 
         private async Task<T> _SubmitRequestWithPayloadAsync<T>(string endpoint, object obj, Method method)
@@ -121,9 +115,7 @@ namespace Dalvaren.AppCommon.API
             // The object is serialized by RestSharp's JSON serializer, not by Newtonsoft directly.
             request.AddJsonBody(obj);
 
-            var result = await _SubmitRequestAsync<T>(request);
-
-            return result;
+            return await _SubmitRequestAsync<T>(request);
         }
 
         public async Task<BaseReturn> GetAsync(string endpoint)
@@ -136,8 +128,7 @@ namespace Dalvaren.AppCommon.API
                 throw new ArgumentException("Endpoint cannot be blank");
 
             var request = _BuildRequest(endpoint, Method.GET);
-            var result = await _SubmitRequestAsync<T>(request);
-            return result;
+            return await _SubmitRequestAsync<T>(request);
         }
         
 

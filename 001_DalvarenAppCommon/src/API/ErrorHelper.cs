@@ -31,8 +31,7 @@ namespace Dalvaren.AppCommon.API
                 Notes = notes,
                 Severity = (byte)severity
             });
-            var ret = await Api.PostAsync("mobile/error", log);
-            return ret;
+            return await Api.PostAsync("mobile/error", log);
         }
 
         async Task<BaseReturn> IErrorHelper.LogExceptionAsync(Exception ex, string notes, int? accountID, MobileError.SeverityValue? severity)
@@ -48,8 +47,7 @@ namespace Dalvaren.AppCommon.API
                 Severity = (byte)severity,
                 StackTrace = ex.StackTrace
             });
-            var ret = await Api.PostAsync("mobile/error", log);
-            return ret;
+            return await Api.PostAsync("mobile/error", log);
         }
     }
 }

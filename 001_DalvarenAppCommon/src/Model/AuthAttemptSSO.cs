@@ -81,10 +81,9 @@ namespace Dalvaren.AppCommon.Model
 
         private async Task SetAuthTokenResult()
         {
-            WebAuthenticatorResult r = null;
             // Native Apple sign-in returns null when it does not apply, so every other case falls
             // back to the browser flow.
-            r = await this.AuthAppleNative();
+            WebAuthenticatorResult r = await this.AuthAppleNative();
             if (r == null)
                 r = await AuthBrowser();
 
@@ -114,9 +113,7 @@ namespace Dalvaren.AppCommon.Model
             Uri callbackUri = new Uri(CallbackUriScheme);
 
             AuthTask = WebAuthenticator.AuthenticateAsync(url, callbackUri);
-            WebAuthenticatorResult r = await AuthTask;
-
-            return r;
+            return await AuthTask;
         }
 
         private async Task<WebAuthenticatorResult> AuthAppleNative()

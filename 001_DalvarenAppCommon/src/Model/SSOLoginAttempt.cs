@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Dalvaren.AppCommon.API;
 using Dalvaren.Shared;
 using Dalvaren.Shared.JSON;
+using Dalvaren.Shared.Mobile;
 
 namespace Dalvaren.AppCommon.Model
 {
@@ -29,7 +30,7 @@ namespace Dalvaren.AppCommon.Model
                 Language = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName
             };
 
-            Shared.Mobile.MobileReturnLogin resp = await api.PostAsync<Shared.Mobile.MobileReturnLogin>(URL, req);
+            MobileReturnLogin resp = await api.PostAsync<MobileReturnLogin>(URL, req);
 
             this.AuthAttempted = true;
             if (resp.Success)

@@ -15,9 +15,9 @@ namespace Dalvaren.AppCommon.Model
     {
         SignUpFieldsJSON fields;
 
-        protected SSOSignupAttempt(SSOJSON.Providers provider, SignUpFieldsJSON vm) : base(provider)
+        protected SSOSignupAttempt(SSOJSON.Providers provider, SignUpFieldsJSON fields) : base(provider)
         {
-            fields = vm;
+            this.fields = fields;
 
             // The current language ID may have been assigned by the caller.
             // If not, get the 2-character ISO code for the current language.
@@ -38,7 +38,7 @@ namespace Dalvaren.AppCommon.Model
             if (adData != null)
                 fields.AdData = new AdDataJSON(adData.GetAdID(), adData.GetCampaignID());
 
-            var response = await api.PostAsync<MobileReturnLogin>(endpoint, (object)fields);
+            var response = await api.PostAsync<MobileReturnLogin>(endpoint, fields);
             // Set whether or not the call succeeded; an exception from the request leaves it
             // false.
             AuthAttempted = true;

@@ -15,15 +15,15 @@ namespace Dalvaren.AppCommon.Model
         /// The view model's field object is kept by reference rather than copied, so AdData set
         /// later also lands on it.
         /// </summary>
-        public SignupAttempt(SignUpFieldsJSON vm)
+        public SignupAttempt(SignUpFieldsJSON fields)
         {
-            if (String.IsNullOrWhiteSpace(vm.Email))
+            if (String.IsNullOrWhiteSpace(fields.Email))
                 throw new AuthException("Email cannot be blank");
 
-            if (String.IsNullOrWhiteSpace(vm.PW))
+            if (String.IsNullOrWhiteSpace(fields.PW))
                 throw new AuthException("Password cannot be blank");
 
-            fields = vm;
+            this.fields = fields;
 
             // A language already set is kept; only a missing one takes the UI culture code.
             if(fields.Language == null)

@@ -49,8 +49,7 @@ namespace Dalvaren.AppCommon.ViewModels
             {
                 if (!props.ContainsKey("AppGUID"))
                 {
-                    string guid = Guid.NewGuid().ToString();
-                    SetStoredProperty("AppGUID", guid);
+                    SetStoredProperty("AppGUID", Guid.NewGuid().ToString());
                 }
 
                 return (string)GetStoredProperty("AppGUID");
@@ -162,7 +161,7 @@ namespace Dalvaren.AppCommon.ViewModels
         /// Throws unless the attempt succeeded, so the stored fields always come from a successful
         /// response.
         /// </summary>
-        public void SaveLogin(Model.ILoginAttempt login)
+        public void SaveLogin(ILoginAttempt login)
         {
             if (!login.AuthSucceeded)
                 throw new Exception("Login was unsuccessful");

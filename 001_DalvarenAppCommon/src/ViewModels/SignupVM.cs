@@ -17,7 +17,7 @@ namespace Dalvaren.AppCommon.ViewModels
     /// </summary>
     public abstract class SignupVM : BaseVM
     {
-        protected SignUpFieldsJSON vm = new SignUpFieldsJSON();
+        protected SignUpFieldsJSON fields = new SignUpFieldsJSON();
 
         private string errorMsg;
         private bool errorVisible;
@@ -32,10 +32,10 @@ namespace Dalvaren.AppCommon.ViewModels
 
         public string Email
         {
-            get { return vm.Email; }
+            get { return fields.Email; }
             set
             {
-                SetProperty(ref vm.Email, value);
+                SetProperty(ref fields.Email, value);
             }
         }
 
@@ -53,10 +53,10 @@ namespace Dalvaren.AppCommon.ViewModels
 
         public string First
         {
-            get { return vm.First; }
+            get { return fields.First; }
             set
             {
-                SetProperty(ref vm.First, value);
+                SetProperty(ref fields.First, value);
             }
         }
 
@@ -66,34 +66,34 @@ namespace Dalvaren.AppCommon.ViewModels
             {
                 // AccountType.None has a null Value, so this is true until Personal or
                 // Professional is chosen.
-                return SelectedAccountType.Value == null; ;
+                return SelectedAccountType.Value == null;
             }
         }
 
         public string Last
         {
-            get { return vm.Last; }
+            get { return fields.Last; }
             set
             {
-                SetProperty(ref vm.Last, value);
+                SetProperty(ref fields.Last, value);
             }
         }
 
         public bool? MarketingOptIn
         {
-            get { return vm.MarketingOptIn; }
+            get { return fields.MarketingOptIn; }
             set
             {
-                SetProperty(ref vm.MarketingOptIn, value);
+                SetProperty(ref fields.MarketingOptIn, value);
             }
         }
 
         public string Password
         {
-            get { return vm.PW; }
+            get { return fields.PW; }
             set
             {
-                SetProperty(ref vm.PW, value);
+                SetProperty(ref fields.PW, value);
             }
         }
 
@@ -104,12 +104,12 @@ namespace Dalvaren.AppCommon.ViewModels
         public AccountType SelectedAccountType
         {
             get
-            { return AccountType.GetByValue(vm.AccountType); }
+            { return AccountType.GetByValue(fields.AccountType); }
             set
             {
                 // A null value throws on .Value; passing AccountType.None stores null and hides
                 // the fields again.
-                SetProperty(ref vm.AccountType, value.Value);
+                SetProperty(ref fields.AccountType, value.Value);
 
                 // The dependent flags are computed from the account type, so each needs its own
                 // change notice.
@@ -128,11 +128,11 @@ namespace Dalvaren.AppCommon.ViewModels
         {
             get
             {
-                return Industry.GetByValue(vm.IndustryID);
+                return Industry.GetByValue(fields.IndustryID);
             }
             set
             {
-                SetProperty(ref vm.IndustryID, value.Value);
+                SetProperty(ref fields.IndustryID, value.Value);
             }
         }
 
@@ -164,10 +164,10 @@ namespace Dalvaren.AppCommon.ViewModels
 
         public bool TermsOptIn
         {
-            get { return vm.TermsOptIn; }
+            get { return fields.TermsOptIn; }
             set
             {
-                SetProperty(ref vm.TermsOptIn, value);
+                SetProperty(ref fields.TermsOptIn, value);
             }
         }
 
@@ -234,7 +234,7 @@ namespace Dalvaren.AppCommon.ViewModels
             IsWorking = true;
             // The consent prompts come first, so an unaccepted terms switch asks rather than fails.
             await _CheckPrereqs();
-            vm.Validate();
+            fields.Validate();
             _refreshCanExecute();
             await login.Authenticate(MainVM.Api);
         }
@@ -416,7 +416,7 @@ namespace Dalvaren.AppCommon.ViewModels
                 if (industryID.Value == -1)
                     return new Industry("Select an industry...", -1);
 
-                Industry industry = Industries.Find((i => i.Value == industryID.Value));
+                Industry industry = Industries.Find(i => i.Value == industryID.Value);
                 if (industry == null)
                     throw new Exception(String.Format("Industry not found for value {0}", industryID));
 

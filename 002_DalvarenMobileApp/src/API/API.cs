@@ -59,25 +59,25 @@ namespace Dalvaren.MobileApp.API
 
                 if (!string.Equals(requestMethod, "GET", StringComparison.CurrentCultureIgnoreCase))
                 {
-                    IAsyncResult async = request.BeginGetRequestStream(null, null);
+                    IAsyncResult requestResult = request.BeginGetRequestStream(null, null);
                     // A request still waiting after 30 seconds is aborted, so EndGetRequestStream
                     // throws a WebException instead of blocking on.
-                    if (!async.AsyncWaitHandle.WaitOne(30000)) //30 second timeout
+                    if (!requestResult.AsyncWaitHandle.WaitOne(30000)) //30 second timeout
                         request.Abort();
 
                     UTF8Encoding encoding = new UTF8Encoding();
 
-                    using (Stream stream = request.EndGetRequestStream(async))
+                    using (Stream stream = request.EndGetRequestStream(requestResult))
                     {
                         byte[] bytes = encoding.GetBytes(json);
                         stream.Write(bytes, 0, bytes.Length);
                     }
                 }
 
-                IAsyncResult async2 = request.BeginGetResponse(null, null);
-                if (!async2.AsyncWaitHandle.WaitOne(30000)) //30 second timeout
+                IAsyncResult responseResult = request.BeginGetResponse(null, null);
+                if (!responseResult.AsyncWaitHandle.WaitOne(30000)) //30 second timeout
                     request.Abort();
-                httpResponse = (HttpWebResponse)request.EndGetResponse(async2);
+                httpResponse = (HttpWebResponse)request.EndGetResponse(responseResult);
             }
             catch (WebException ex)
             {

@@ -4,8 +4,6 @@ using Dalvaren.MobileApp.ViewModels;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
-using static System.Net.Mime.MediaTypeNames;
-
 namespace Dalvaren.MobileApp.API
 {
     public class ApiHelper : Dalvaren.AppCommon.API.ApiHelper

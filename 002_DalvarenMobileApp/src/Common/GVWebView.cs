@@ -18,14 +18,14 @@ namespace Dalvaren.MobileApp.Common {
         public static readonly BindableProperty UriProperty = BindableProperty.Create("Uri", typeof(string), typeof(GVWebView), default(string), BindingMode.OneWay);
         public event WebViewNavigatingHandler GVNavigating;
         public event WebViewNavigatedHandler GVNavigated;
-        private int gl;
+        private int accountID;
         public int AccountID {
-            get { return gl; }
+            get { return accountID; }
             set {
-                if (gl == value) {
+                if (accountID == value) {
                     return;
                 }
-                gl = value;
+                accountID = value;
                 OnPropertyChanged("AccountID");
             }
         }
@@ -178,8 +178,7 @@ namespace Dalvaren.MobileApp.Common {
 
         private void _ProcessWebCommand(string command, string[] args) {
             for (var i = 0; i < args.Length; i++) {
-                var arg = args[i];
-                args[i] = System.Uri.UnescapeDataString(arg);
+                args[i] = System.Uri.UnescapeDataString(args[i]);
             }
 
             switch (command.ToLower()) {

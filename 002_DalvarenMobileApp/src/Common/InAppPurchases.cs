@@ -50,11 +50,9 @@ namespace Dalvaren.MobileApp.Common
             
             try
             {
-                var connected = false;
-
                 WriteLog("Start Connection to App Store");
 
-                connected = await billing.ConnectAsync();
+                var connected = await billing.ConnectAsync();
 
                 if (!connected)
                 {
@@ -158,7 +156,7 @@ namespace Dalvaren.MobileApp.Common
 
             if (!httpResponse.Success)
             {
-                WriteLog("Unsuccessful: " + httpResponse.Message + "");
+                WriteLog("Unsuccessful: " + httpResponse.Message);
 
                 return httpResponse.ToBaseReturn();
             }

@@ -2,6 +2,6 @@ using Dalvaren.Shared.JSON;
 
 namespace Dalvaren.MobileApp.Model {
     public class SignupAttempt : AppCommon.Model.SignupAttempt {
-        public SignupAttempt(SignUpFieldsJSON vm) : base(vm) { }
+        public SignupAttempt(SignUpFieldsJSON fields) : base(fields) { }
     }
 }

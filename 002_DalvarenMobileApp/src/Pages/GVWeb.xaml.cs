@@ -55,7 +55,7 @@ namespace Dalvaren.MobileApp.Pages {
                 return;
             }
 
-            HandleBackButtonVisibilty(e);
+            HandleBackButtonVisibility(e);
             HandleLoadingIndicator();
             await App.ViewModel.RefreshApiKey();
         }
@@ -70,7 +70,7 @@ namespace Dalvaren.MobileApp.Pages {
             return true;
         }
 
-        private void HandleBackButtonVisibilty(WebNavigatingEventArgs e) {
+        private void HandleBackButtonVisibility(WebNavigatingEventArgs e) {
             // The rows are rebuilt on every navigation: one full row on mobile pages, or content
             // plus a 60-unit row holding the home button elsewhere.
             webGrid.RowDefinitions.Clear();

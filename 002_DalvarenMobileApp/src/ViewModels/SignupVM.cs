@@ -5,22 +5,21 @@ using Xamarin.Forms;
 namespace Dalvaren.MobileApp.ViewModels {
     public class SignupVM : AppCommon.ViewModels.SignupVM {
         private AppCommon.ViewModels.MainVM _mainVM;
-        public SignupVM(AppCommon.ViewModels.MainVM vm, Page pg) : base(vm, pg) {
-            _mainVM     = vm;
-            this.vm.Country = "ZZ";
-            this.vm.UA  = $"GVApp-{Device.RuntimePlatform}";
+        public SignupVM(AppCommon.ViewModels.MainVM main, Page pg) : base(main, pg) {
+            _mainVM     = main;
+            fields.Country = "ZZ";
+            fields.UA   = $"GVApp-{Device.RuntimePlatform}";
         }
 
         protected override AppCommon.Model.SignupAttempt CreateSignupAttempt() {
-            var sa = new MobileApp.Model.SignupAttempt(vm) {
+            return new MobileApp.Model.SignupAttempt(fields) {
                 AdTracker    = DependencyService.Get<IAdTracker>(),
                 ErrorHelper  = _mainVM.ErrorHelper
             };
-            return sa;
         }
 
         protected override AppCommon.Model.SSOSignupAttempt CreateSSOSignupAttempt(SSOJSON.Providers provider) {
-            return new MobileApp.Model.SSOSignupAttempt(provider, vm);
+            return new MobileApp.Model.SSOSignupAttempt(provider, fields);
         }
     }
 }

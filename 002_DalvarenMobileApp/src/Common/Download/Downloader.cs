@@ -7,8 +7,8 @@ using Dalvaren.Shared.Auth;
 namespace Dalvaren.MobileApp.Common.Download
 {
     /// <summary>
-    /// Cross platform file downloader. Downloads files from a URL and ensure it has a unique name.
-    /// Donwloaded files are placed inside the cache folder inside the a folder named using the package name of the app.
+    /// Cross platform file downloader. Downloads files from a URL and ensures it has a unique name.
+    /// Downloaded files are placed inside the cache folder inside a folder named using the package name of the app.
     /// </summary>
     public class Downloader
     {
@@ -21,16 +21,14 @@ namespace Dalvaren.MobileApp.Common.Download
 
         private string _addGVExportKey(string url)
         {
-            string newUrl = url;
-
-            if (newUrl.IndexOf('?') == -1)
+            if (url.IndexOf('?') == -1)
             {
-                newUrl += "?";
+                url += "?";
             }
 
             // The key is built from AccountID, so AccountID must be set before downloading
             // exports.
-            return newUrl += "&key=" + ExportKey.Create(AccountID);
+            return url + "&key=" + ExportKey.Create(AccountID);
         }
 
         private bool _isGVExport(string url)
@@ -49,8 +47,8 @@ namespace Dalvaren.MobileApp.Common.Download
         }
 
         /// <summary>
-        /// Starts donwloading the file specified in the URL. 
-        /// The OnDownloaded event will be raised when the file has been donwloaded or the download failed.
+        /// Starts downloading the file specified in the URL. 
+        /// The OnDownloaded event will be raised when the file has been downloaded or the download failed.
         /// </summary>
         /// <param name="url">File URL</param>
         /// <param name="fileName">File name</param>
