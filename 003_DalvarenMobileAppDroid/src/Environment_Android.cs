@@ -1,13 +1,8 @@
 using Android.App;
-using Android.Graphics;
-using Android.Widget;
 using Dalvaren.MobileApp.Common;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
-using AndroidColor = Android.Graphics.Color;
-using Colors = Xamarin.Forms.Color;
-using Resources = Android.Content.Res.Resources;
 
 [assembly: Dependency(typeof(Dalvaren.MobileApp.Droid.Environment_Android))]
 
@@ -20,7 +15,7 @@ namespace Dalvaren.MobileApp.Droid
 
         public Theme GetOperatingSystemTheme()
         {
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 8)
+            if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Froyo)
             {
                 switch (Xamarin.Forms.Application.Current.RequestedTheme)
                 {

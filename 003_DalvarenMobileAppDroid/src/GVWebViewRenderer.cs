@@ -29,7 +29,7 @@ namespace Dalvaren.MobileApp.Droid
 
             if (e.NewElement != null)
             {
-                Control.Settings.UserAgentString = "Mozilla/5.0 (Linux; Android 6.0.1; Nexus 5 Build/M4B30Z) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/58.0.3029.83 Mobile Safari/537.36 GVApp-Android/" + 7;               
+                Control.Settings.UserAgentString = "Mozilla/5.0 (Linux; Android 6.0.1; Nexus 5 Build/M4B30Z) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/58.0.3029.83 Mobile Safari/537.36 GVApp-Android/" + Configuration.AppVersion;               
             }
         }
     }

@@ -2,7 +2,6 @@ using System;
 using Android.App;
 using Android.Content.PM;
 using Android.Runtime;
-using Android.Widget;
 using Android.OS;
 using Android.Gms.Common;
 using Firebase.Iid;

@@ -5,7 +5,6 @@ namespace Dalvaren.MobileApp.Droid
     using Android.OS;
     using Android.Runtime;
     using Android.Views;
-    using Android.Widget;
 
     [Activity(Theme = "@style/Theme.Splash", MainLauncher = true, NoHistory = true)]
     [IntentFilterAttribute(new[] { Intent.ActionView },

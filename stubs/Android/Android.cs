@@ -42,7 +42,7 @@ namespace Android.OS
         public void PutString(string key, string value) => Values[key] = value;
     }
 
-    public enum BuildVersionCodes { O = 26, Q = 29 }
+    public enum BuildVersionCodes { Froyo = 8, O = 26, Q = 29 }
 
     public static class Build
     {
@@ -80,21 +80,6 @@ namespace Android.Content.PM
     public enum ScreenOrientation { Portrait = 1 }
 
     public enum LaunchMode { SingleTop = 1 }
-}
-
-namespace Android.Content.Res
-{
-    public class Resources { }
-}
-
-namespace Android.Graphics
-{
-    public struct Color { }
-}
-
-namespace Android.Widget
-{
-    public class Toast { }
 }
 
 namespace Android.Views
