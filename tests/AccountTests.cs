@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Dalvaren.Tests
 {
-    /// <summary>Jobs 2 to 6: sign-in, sign-up, social sign-in and sign-up, forgot password.</summary>
+    /// <summary>Sign-in, sign-up, social sign-in and sign-up, forgot password.</summary>
     public class AccountTests
     {
         static void AnswerConsents(Phone phone) =>

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Dalvaren.Tests
 {
-    /// <summary>Jobs 14 and 15, called on the app as the device started it.</summary>
+    /// <summary>Error reporting and in-app purchase, called on the app as the device started it.</summary>
     public class AppServicesTests
     {
         [Fact]

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Dalvaren.Tests
 {
-    /// <summary>Jobs 10 to 13: push, deep links, theme, resume.</summary>
+    /// <summary>Push, deep links, theme, resume.</summary>
     public class DeviceTests
     {
         [Fact]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Dalvaren.Tests
 {
-    /// <summary>Jobs 7 to 9: the web view session, the web page's gvapp:// commands, log out.</summary>
+    /// <summary>The web view session, the web page's gvapp:// commands, log out.</summary>
     public class WebViewTests
     {
         static readonly string Base = Phone.Service.BaseUrl;
