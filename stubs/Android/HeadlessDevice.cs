@@ -422,7 +422,7 @@ namespace Android.Headless
         /// <summary>As on Android 8.0 and later (this device runs 10), a notification on no created channel is dropped.</summary>
         public void Notify(int id, Notification notification)
         {
-            if (notification.ChannelId == null || !NotificationChannels.Contains(notification.ChannelId))
+            if (!NotificationChannels.Contains(notification.ChannelId))
             {
                 Console.WriteLine("[device] notification dropped: its channel was never created");
                 return;
